@@ -29,9 +29,7 @@ public class InputHelper : MonoBehaviour
         {
             lastFakeTouch.phase = TouchPhase.Ended;
             Vector2 pos = new Vector2(UnityEngine.Input.mousePosition.x, UnityEngine.Input.mousePosition.y);
-            // lastFakeTouch was just replaced with a new TouchCreator, so this delta is measured
-            // from that new object's position.
-            lastFakeTouch.deltaPosition = pos - lastFakeTouch.position;
+            lastFakeTouch.deltaPosition = pos - prevFakeTouch.position;
             lastFakeTouch.position = pos;
             lastFakeTouch.fingerId = 0;
         }

@@ -220,7 +220,7 @@ public class Controller : MonoBehaviour {
 		   if (score >= hiscore){
 			  setText2("NEW HISCORE");
 		      hiscore = score;
-              Social.ReportScore(score, "LEADERBOARD_ID", (bool success) => {
+              Social.ReportScore(score, GPGSIds.leaderboard_best_hunters, (bool success) => {
 		      });	
 		      PlayerPrefs.SetInt("hiscore",hiscore);
 		   }
@@ -554,7 +554,7 @@ public class Controller : MonoBehaviour {
 		   if (score >= hiscore){
 			  setText2("NEW HISCORE");
 		      hiscore = score;
-              Social.ReportScore(score, "LEADERBOARD_ID", (bool success) => {
+              Social.ReportScore(score, GPGSIds.leaderboard_best_hunters, (bool success) => {
 		      });	
 		      PlayerPrefs.SetInt("hiscore",hiscore);
 		   }
@@ -656,8 +656,6 @@ public class Controller : MonoBehaviour {
           if (i==0 || PlayerPrefs.GetInt((i)+".g",0)==1){
 		     iguns[i] = 1;
           } 
-		  // Runs on every pass, so every gun is marked as owned.
-		  iguns[i] = 1;
       }	
 	}
 	
