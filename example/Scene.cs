@@ -30,8 +30,7 @@ public static class Scene {
 		c.bsounds = new AudioClip[8];
 		for (int i=0; i<8; i++) {
 			c.birds[i] = Child("bird"+i, prefabs);
-			c.birds[i].AddComponent<clay>().type = i;
-			c.birds[i].GetComponent<clay>().explosion = Clip("explosion");
+			c.birds[i].AddComponent<clay>().explosion = Clip("explosion");
 			c.birds[i].AddComponent<Animator>();
 			GameObject body = Child("body", c.birds[i]);
 			body.AddComponent<SphereCollider>().radius = 0.5f;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -59,13 +60,16 @@ public sealed class Game : IDisposable {
 		return bird;
 	}
 
-	public bool OnScreen(string texture) {
-		return GUI.drawn.Any(d => d.kind == "button" && d.content.StartsWith(texture) && d.rect.y >= 0 && d.rect.y < UnityEngine.Screen.height);
+	/// <summary>The GUI buttons with this texture that the last frame drew on the screen.</summary>
+	IEnumerable<Rect> Buttons(string texture) {
+		return GUI.drawn.Where(d => d.kind == "button" && d.content.StartsWith(texture) && d.rect.y >= 0 && d.rect.y < UnityEngine.Screen.height).Select(d => d.rect);
 	}
+
+	public bool OnScreen(string texture) { return Buttons(texture).Any(); }
 
 	/// <summary>Taps the middle of the GUI button with this texture that is on the screen.</summary>
 	public void Click(string texture) {
-		Rect r = GUI.drawn.First(d => d.kind == "button" && d.content.StartsWith(texture) && d.rect.y >= 0 && d.rect.y < UnityEngine.Screen.height).rect;
+		Rect r = Buttons(texture).First();
 		Run(FormattableString.Invariant($"click {r.x + r.width / 2} {UnityEngine.Screen.height - r.y - r.height / 2}"));
 	}
 
