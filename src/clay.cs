@@ -69,6 +69,10 @@ public class clay : MonoBehaviour {
 	}
 
 
+	void OnDestroy() {
+		if (source!=null) Object.Destroy(source);
+	}
+
 	void FixedUpdate () {
 		// While alive, the clay reverses vertical direction on about 1 physics step in 50.
 		if (Random.Range(0,50)==1 && !dead) {
@@ -95,15 +99,20 @@ public class clay : MonoBehaviour {
 		transform.position = pos;
 		transform.eulerAngles=new Vector3 (spy*5f, Random.Range(0,50)==1? cr+Random.Range(-70,-50)+(way==-1? 180:0):transform.eulerAngles.y,-spy*30f);
 
-		// Clays that leave past x 120 or -90 free their slot and are destroyed.
+		// Clays that leave past x 120 or -90 are destroyed. A live one frees its slot here; a dead
+		// one freed it in explode.
 		if (pos.x>120f) {
-			Controller.fbirds[rank]=null;
-			Controller.nbird--;
+			if (!dead) {
+				Controller.fbirds[rank]=null;
+				Controller.nbird--;
+			}
 			Object.Destroy(this.gameObject);
 		}
 		if (pos.x<-90f) {
-			Controller.fbirds[rank]=null;
-			Controller.nbird--;
+			if (!dead) {
+				Controller.fbirds[rank]=null;
+				Controller.nbird--;
+			}
 			Object.Destroy(this.gameObject);
 		}
 	}

@@ -120,8 +120,9 @@ public class Controller : MonoBehaviour {
         Debug.Log("__________________loadAd");
 
         interLoaded = false;
-        // A fresh ad object is made on each call. Its handlers chain further loads: a close starts
-        // a new load, and a failure retries.
+        // A fresh ad object replaces the old one on each call. Its handlers chain further loads: a
+        // close starts a new load, and a failure retries.
+        if (interstitial != null) interstitial.Destroy();
         interstitial = new InterstitialAd(interId);
         interstitial.OnAdFailedToLoad += InterOnAdFailedToLoad;
         interstitial.OnAdLoaded += InterOnAdLoaded;
@@ -271,17 +272,17 @@ public class Controller : MonoBehaviour {
 		nb = nbird;
 		if (Input.GetKeyDown(KeyCode.Escape)) Application.Quit();  
 		if (step==1){
-            // Running out of ammo ends the level. The spawn code below still runs this frame.
+            // Running out of ammo ends the level, and no bird spawns after it.
             if (amuleft<=0){
               SetStep(150);   
+              return;
             }
             // Spawn odds are about 1 in 3*ak per frame. ak is 100-2*level with a floor of 50, so
             // level 10 gives 1 in 240. A bird always spawns when none is alive.
             int ak = 100-level*2; 
             ak = ak>50 ? ak : 50;
             if(Random.Range(0,ak*3)==1 || nbird==0){
-                // Because of <=, claytotal+1 birds spawn before the level ends.
-                if (claydone<=claytotal){
+                if (claydone<claytotal){
 					claydone++;
                     nbird++;
 					float force1 = Random.Range(8, 18) * 100 + level * 5;

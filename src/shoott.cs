@@ -81,11 +81,12 @@ public class shoott : MonoBehaviour {
 
 	void Update () {		
 		// Reload is timed from when the last shot sound started: 0.45 s for Pump Gun and 0.1 s
-		// otherwise. Pump Gun is checked even while the trigger is held.
+		// otherwise. Pump Gun is checked even while the trigger is held, and pumps once as it
+		// reloads.
 		if (!Aimer.shoot || types[Controller.ngun]=="Pump Gun") { 
 			if (Time.time>sourceTime+(types[Controller.ngun]=="Pump Gun"? 0.45f:0.1f)) { 
+				if (types[Controller.ngun]=="Pump Gun" && !reloaded) playAudio2(pumpclip,1,false);
 				reloaded=true;
-				if (types[Controller.ngun]=="Pump Gun") playAudio2(pumpclip,1,false);
 			}
 			if (source!=null) {
 				// Shot sounds end after 0.6 s for ngun below 7 and after 0.1 s from 7 up. For ngun

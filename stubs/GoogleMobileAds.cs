@@ -29,6 +29,8 @@ namespace GoogleMobileAds.Api {
 
 		public bool IsLoaded() { return loaded; }
 
+		public void Destroy() { loaded = false; }
+
 		public void Show() {
 			loaded = false;
 			Debug.Log("interstitial shown: " + adUnitId);

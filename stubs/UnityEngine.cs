@@ -325,7 +325,7 @@ namespace UnityEngine {
 
 		/// <summary>
 		/// One frame: Awake, Start, OnApplicationFocus in the first frame, FixedUpdate, contacts,
-		/// Update, OnGUI, then the destroys.
+		/// Update, OnGUI, then the destroys with their OnDestroy.
 		/// </summary>
 		public static void Frame() {
 			Input.NextFrame();
@@ -338,9 +338,11 @@ namespace UnityEngine {
 			Broadcast("Update");
 			GUI.drawn.Clear();
 			Broadcast("OnGUI");
-			foreach (GameObject o in doomed) {
-				o.transform.parent = null;
-				foreach (GameObject g in Tree(o).ToArray()) scene.Remove(g);
+			for (int i = 0; i < doomed.Count; i++) {
+				doomed[i].transform.parent = null;
+				foreach (GameObject g in Tree(doomed[i]).ToArray())
+					if (scene.Remove(g))
+						foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>()) if (b.woken) Send(b, "OnDestroy");
 			}
 			doomed.Clear();
 			Time.time = ++frame * frameTime;

@@ -35,6 +35,10 @@ public class GameTests {
 		Assert.Contains("text: BIRDS 1/", game.Screen, System.StringComparison.OrdinalIgnoreCase);
 		Assert.Contains("text: SCORE " + (10 + 5 * bird.type), game.Screen);
 		Assert.Equal(rounds - 1, Controller.amuleft);
+		// A hit bird that falls past the edge is not counted out a second time.
+		bird.transform.position = new Vector3(bird.way * 125, 0, 62);
+		game.Run("frames 1");
+		Assert.Equal(game.Birds.Length, Controller.nbird);
 	}
 
 	[Fact]

@@ -24,6 +24,11 @@ public class RuleTests {
 		game.Run("touch 1 700 240", "frames " + frames);
 		Assert.Equal(before - rounds, Controller.amuleft);
 		Assert.Equal(gun == 1, GameObject.Find("audiopump") != null);
+		// Once the trigger is let go, the pump sounds once and is not restarted every frame.
+		game.Run("lift 1", "frames 30");
+		GameObject pump = GameObject.Find("audiopump");
+		game.Run("frames 1");
+		Assert.Same(pump, GameObject.Find("audiopump"));
 	}
 
 	[Fact]
