@@ -43,8 +43,7 @@ public class Aimer : MonoBehaviour {
 
 		// Cleared each physics step, so shoot is true only while a right-half touch is held.
 		shoot = false;
-		List<Touch> ts = new List<Touch>();
-		ts = new List<Touch>(Input.touches);
+		List<Touch> ts = new List<Touch>(Input.touches);
 		
 		if (ts.Count>0){
 		  for (int i=0; i<ts.Count; i++) {

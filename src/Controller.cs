@@ -333,8 +333,7 @@ public class Controller : MonoBehaviour {
         }
 		
 		if (step==100){
-		   List<Touch> ts = new List<Touch>();
-		   ts = new List<Touch>(Input.touches);
+		   List<Touch> ts = new List<Touch>(Input.touches);
 		   if (ts.Count>0){
              Touch t = ts [0];
 			 float dy = 0.0f;
